@@ -1,0 +1,7 @@
+namespace SeltaVel.Environments.Oceans.Transparency
+{
+    public interface IWaterTransparency
+    {
+        void LateUpdate(IEnvInputs inputs, bool cpuOcean);
+    }
+}
