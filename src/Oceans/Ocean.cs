@@ -121,7 +121,7 @@ namespace SeltaVel.Environments.Oceans
                 ChangeType change =
                     FrequencyToggler.GetAmpFactorAndRun(Time.time, out amp,
                         out DiscontinuousVariables freq);
-                if (change != ChangeType.Steady)
+                if (change != ChangeType.None)
                 {
                     Hydrofoam.waveSettings.Frequency = freq.Frequency;
                     Hydrofoam.waveSettings.Smooth = freq.Smoothness;

@@ -21,7 +21,6 @@ using SeltaVel.Environments.Skies.Effects;
 using SeltaVel.Environments.Skies.Fogging;
 using SeltaVel.Environments.Skies.Horizons;
 using SeltaVel.Environments.Skies.Sun;
-using SeltaVel.Modding;
 using SeltaVel.PlayerProfiles;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -9,7 +9,7 @@
  */
 using System.Runtime.CompilerServices;
 using SeltaVel.Core;
-using SeltaVel.Core.Constants;
+using static SeltaVel.Core.Constants;
 using SeltaVel.Core.CSharp;
 using SeltaVel.Core.Help;
 using SeltaVel.Core.Logger;
@@ -18,7 +18,6 @@ using SeltaVel.Core.SeaSurface;
 using SeltaVel.Core.Timing;
 using SeltaVel.Core.UniverseRepresentation;
 using SeltaVel.Core.UniverseRepresentation.Positioning;
-using SeltaVel.Core.UniverseRepresentation.UniMath;
 using SeltaVel.Environments.Oceans.Hydrofoam.Cams;
 using SeltaVel.Environments.Oceans.Hydrofoam.Drawing;
 using SeltaVel.Environments.Oceans.Hydrofoam.Maths;

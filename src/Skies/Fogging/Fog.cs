@@ -76,7 +76,7 @@ namespace SeltaVel.Environments.Skies.Fogging
         private void GetCam()
         {
             mCam = Core.Constants.Get.CamData.Main;
-            mCam.backgroundColor = new Color(0.8f, 0.8f, 0.8f);
+            if (mCam != null) mCam.backgroundColor = new Color(0.8f, 0.8f, 0.8f);
         }
 
 

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SeltaVel.Core.Collections;
-using SeltaVel.Core.Constants;
+using static SeltaVel.Core.Constants;
 using SeltaVel.Core.Logger;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using SeltaVel.Core.CSharp;
-using SeltaVel.Core.Enums;
 using SeltaVel.PlayerProfiles;
 using UnityEngine;
 

@@ -1,0 +1,32 @@
+// Stands in for the rest of the game's code: a settings block that notes when it has changed.
+using System.Collections.Generic;
+
+namespace SeltaVel.Core.CSharp
+{
+    public class DirtyType
+    {
+        public bool IsDirty { get; set; }
+
+        /// <summary>
+        /// Whether anything changed since the last call; the flag is cleared.
+        /// </summary>
+        public bool UseDirty()
+        {
+            bool dirty = this.IsDirty;
+            this.IsDirty = false;
+            return dirty;
+        }
+
+        /// <summary>
+        /// Sets the field, marking the block dirty only when the value differs.
+        /// </summary>
+        protected void SetField<T>(ref T field, T value)
+        {
+            if (!EqualityComparer<T>.Default.Equals(field, value))
+            {
+                field = value;
+                this.IsDirty = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stands in for the rest of the game's code: this game's role on the network.
+namespace SeltaVel.Core
+{
+    public static class Net
+    {
+        /// <summary>
+        /// Set by the game: true on a client, false on the server or in a game of one.
+        /// </summary>
+        public static bool IsClient { get; set; }
+    }
+}
