@@ -6,6 +6,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using SeltaVel.Core;
+using SeltaVel.Core.ImageEffects;
 using SeltaVel.Core.Returns;
 using SeltaVel.Core.SeaSurface;
 using SeltaVel.Core.Timing;
@@ -82,7 +83,7 @@ namespace SeltaVel.Environments.Example
                 DeepFoamThreshold = 1000f, FogColorAndHorizonAlpha = new Color(1f, 1f, 1f, 0.75f), AmbientLightColor = Color.white,
                 SunShaftColor = Color.white, WaterColorModifier = new Color(0.2f, 0.4f, 0.5f, 1f),
                 SubsurfaceWaterColorModifier = new Color(0.1f, 0.5f, 0.4f, 1f), CpuOceanWaterColorModifier = new Color(0.2f, 0.4f, 0.5f, 1f),
-                LerpTime = 20f, ClarityFactor = 1f
+                LerpTime = 5f, ClarityFactor = 1f
             };
         }
 
@@ -98,7 +99,7 @@ namespace SeltaVel.Environments.Example
             w.LightningFrequency = 5f;
             w.StormLevel = 1f;
             w.StormSoundFxLevel = 0.9f;
-            w.WindSoundFxLevel = 0.9f;
+            w.WindSoundFxLevel = 0.7f;
             w.AmbientLightIntensity = 0.4f;
             w.FogDensity = 2f;
             w.WindModifier = 3f;
@@ -183,14 +184,30 @@ namespace SeltaVel.Environments.Example
         public ParticleSystem Bubbles { get; }
     }
 
+    public class Splash : IAudioClip
+    {
+        public AudioClip Clip { get; } = AudioClip.Create("Splash", 44100, 1, 44100, false);
+    }
+
+    /// <summary>
+    /// The inside of a boat's hull, where no water is drawn.
+    /// </summary>
+    public class Hull : ITransparentRegion
+    {
+        public bool DisableWaterRemoval { get; set; }
+        public Vector3 SizeOfTransparentRegion { get; set; } = new Vector3(6f, 3f, 12f);
+        public Vector3 GlobalPosOfTransparentRegion { get; set; }
+        public Quaternion GlobalRotationOfTransparentRegion { get; set; } = Quaternion.identity;
+    }
+
     public class Inputs : IEnvInputs
     {
-        public CamImageEffects CamEffects { get; set; } = new CamImageEffects();
+        public CamImageEffects CamEffects { get; set; } = new CamImageEffects { IsPlaySplashSound = true, SunShafts = new SunShafts() };
         public float CamAltitude => UniMath.MainFrame.GetAltitude(Constants.Get.CamData.Position);
         public ICamParticles CamParticles { get; set; }
         public bool IsCamInSealedSpace { get; set; }
-        public ITransparentRegion TransparentRegion { get; set; }
-        public IAudioClip SplashNoise { get; set; }
+        public ITransparentRegion TransparentRegion { get; set; } = new Hull();
+        public IAudioClip SplashNoise { get; set; } = new Splash();
         public IPreferences Preferences { get; set; } = new Preferences();
         public float MeanHeightOfWaterUnderReflectionObjects { get; set; }
     }

@@ -14,8 +14,9 @@ namespace SeltaVel.Environments.Example
         public static void Main()
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            Game.MakeScene();
+            var cam = Game.MakeScene();
             var env = new GameEnvironment();
+            env.GameInputs.CamParticles = new CamParticles(cam.transform);
             env.Cycle.SpeedOfTime = 0.5f;
             Game.Start();
 
@@ -37,11 +38,11 @@ namespace SeltaVel.Environments.Example
         private static void Print(GameEnvironment env)
         {
             var sun = env.Sky.Sun.GetLight();
-            Console.WriteLine($"{env.TimeOfDay,5:F1}h  weather {env.CurrentWeather?.Name}");
+            Console.WriteLine($"{env.TimeOfDay,5:F1}h  weather {env.CurrentWeather?.Name ?? "none yet"}");
             Console.WriteLine($"  sun colour {env.Sky.GetSunColor()} light {(sun.enabled ? "on" : "off")} intensity {sun.intensity:F2}");
             Console.WriteLine($"  fog density {RenderSettings.fogDensity:F5} colour {RenderSettings.fogColor}  ambient {RenderSettings.ambientLight}");
             Console.WriteLine($"  waves _WaveData {Shader.GetGlobalVector("_WaveData")} time {Shader.GetGlobalFloat("_InTime"):F2}  ocean draws {Graphics.Draws.Count}");
-            Console.WriteLine($"  sounds rain {Volume("Rain SoundFX"):F2} storm {Volume("Storm SFX"):F2} wind {Volume("Ambient SFX"):F2}");
+            Console.WriteLine($"  rain particles {env.GameInputs.CamParticles.RainEmitter.emission.rateOverTime.constant:F0}  sounds rain {Volume("Rain SoundFX"):F2} storm {Volume("Storm SFX"):F2} wind {Volume("Ambient SFX"):F2}");
         }
 
         private static float Volume(string name)

@@ -60,6 +60,8 @@ namespace UnityEngine
         internal AudioClip()
         {
         }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
     }
 
     public class AudioSource : Behaviour
