@@ -91,6 +91,7 @@ namespace SeltaVel.Environments.Tests
             ocean.Update(GameTimer.Instance, 0f, 1f);
             ocean.LateUpdate(cam);
             Assert.All(Graphics.Draws, d => Assert.All(d.Mesh.vertices, v => Assert.Equal(0f, v.y)));
+            Assert.All(Graphics.Draws, d => Assert.All(d.Mesh.normals, n => Near(Vector3.up, n)));
             Assert.All(Graphics.Draws, d => Assert.Same(cam, d.Camera));
             var nearest = Graphics.Draws.OrderBy(d => (d.Matrix.MultiplyPoint(new Vector3(64f, 0f, 64f)) - cam.transform.position).magnitude).First();
             Assert.Equal(Graphics.Draws.Max(d => d.Mesh.vertexCount), nearest.Mesh.vertexCount);
@@ -100,6 +101,7 @@ namespace SeltaVel.Environments.Tests
             Vector3[] one = mesh.vertices;
             ocean.Update(GameTimer.Instance, 2f, 1f);
             Assert.Equal(2f * one.Max(v => v.y), mesh.vertices.Max(v => v.y), 3);
+            Assert.Contains(mesh.normals, n => n.y < 0.99f);
             GameTimer.Instance.Tick(0.5f);
             ocean.Update(GameTimer.Instance, 1f, 1f);
             Assert.NotEqual(one[40].y, mesh.vertices[40].y, 3);

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: what the game knows of a camera.
+// Part of the game's own code that the module calls: what the game knows of a camera.
 using SeltaVel.Core.UniverseRepresentation.Positioning;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: game-wide settings and the cameras' data.
+// Part of the game's own code that the module calls: game-wide settings and the cameras' data.
 using UnityEngine;
 
 namespace SeltaVel.Core

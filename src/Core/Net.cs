@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: this game's role on the network.
+// Part of the game's own code that the module calls: this game's role on the network.
 namespace SeltaVel.Core
 {
     public static class Net

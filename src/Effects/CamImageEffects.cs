@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the camera's image effects.
+// Part of the game's own code that the module calls: the camera's image effects.
 using SeltaVel.Core.ImageEffects;
 
 namespace SeltaVel.Effects

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the player's advanced graphics options.
+// Part of the game's own code that the module calls: the player's advanced graphics options.
 namespace SeltaVel.PlayerProfiles
 {
     public enum ReflectionType

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the player's profile, one module of settings per kind.
+// Part of the game's own code that the module calls: the player's profile, one module of settings per kind.
 using System;
 using System.Collections.Generic;
 

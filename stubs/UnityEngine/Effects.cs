@@ -5,8 +5,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemSimulationSpace
     {
-        Local,
-        World
+        World = 1
     }
 
     public class ParticleSystem : Component
@@ -68,11 +67,18 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float volume { get; set; } = 1;
+        private float vol = 1;
+
+        // Unity clamps the volume to 0..1.
+        public float volume
+        {
+            get => this.vol;
+            set => this.vol = Mathf.Clamp01(value);
+        }
+
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
         public float minDistance { get; set; } = 1;
-        public int priority { get; set; } = 128;
 
         // The stand-in has no sound to end, so a source plays until stopped.
         public bool isPlaying { get; private set; }
@@ -114,9 +120,7 @@ namespace UnityEngine
     {
         private readonly AnimationState[] states = { new AnimationState() };
 
-        public bool isPlaying { get; private set; }
-
-        public bool Play() => this.isPlaying = true;
+        public bool Play() => true;
 
         public IEnumerator GetEnumerator() => this.states.GetEnumerator();
     }

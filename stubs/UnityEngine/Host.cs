@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static void Frame(float deltaTime)
         {
-            Time.frameCount++;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += deltaTime;
@@ -48,7 +47,6 @@ namespace UnityEngine
             GameObject.live.ToList().ForEach(Object.Destroy);
             MonoBehaviour.invokes.Clear();
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
             Time.timeScale = 1;
             Shader.Reset();
             RenderSettings.Reset();
@@ -64,7 +62,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
 
@@ -160,8 +157,6 @@ namespace UnityEngine
         public BitStream(bool isWriting) => this.isWriting = isWriting;
 
         public bool isWriting { get; }
-
-        public bool isReading => !this.isWriting;
 
         public void Serialize(ref float value)
         {

@@ -10,13 +10,6 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
         DontSave = 52,
         HideAndDontSave = 61
     }
@@ -48,8 +41,6 @@ namespace UnityEngine
         internal virtual void Kill() => this.destroyed = true;
 
         internal virtual Object Clone() => (Object)this.MemberwiseClone();
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         // A GameObject (or a component's GameObject) is copied whole into the scene, keeping its local pose, and
         // Awake runs on the copy's MonoBehaviours once the hierarchy is built; other objects are copied.
@@ -297,10 +288,6 @@ namespace UnityEngine
             set => this.rotation = Quaternion.LookRotation(value);
         }
 
-        public Vector3 up => this.rotation * Vector3.up;
-
-        public Vector3 right => this.rotation * Vector3.right;
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -332,20 +319,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) => this.tooltip = tooltip;
+        public TooltipAttribute(string tooltip)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 

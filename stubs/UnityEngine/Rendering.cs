@@ -8,8 +8,7 @@ namespace UnityEngine.Rendering
     public enum AmbientMode
     {
         Skybox = 0,
-        Trilight = 1,
-        Flat = 3
+        Trilight = 1
     }
 
     public enum DefaultReflectionMode
@@ -32,7 +31,6 @@ namespace UnityEngine
     [Flags]
     public enum DepthTextureMode
     {
-        None = 0,
         Depth = 1
     }
 
@@ -44,14 +42,11 @@ namespace UnityEngine
 
     public enum FogMode
     {
-        Linear = 1,
-        Exponential,
-        ExponentialSquared
+        ExponentialSquared = 3
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
         Default = 7,
         RFloat = 14
     }
@@ -90,7 +85,6 @@ namespace UnityEngine
         public static void SetGlobalVector(string name, Vector4 value) => vectors[name] = value;
         public static Vector4 GetGlobalVector(string name) => vectors.GetValueOrDefault(name);
         public static void SetGlobalColor(string name, Color value) => vectors[name] = value;
-        public static Color GetGlobalColor(string name) => vectors.GetValueOrDefault(name);
         public static void SetGlobalMatrix(string name, Matrix4x4 value) => matrices[name] = value;
         public static Matrix4x4 GetGlobalMatrix(string name) => matrices.GetValueOrDefault(name);
         public static void SetGlobalTexture(string name, Texture value) => textures[name] = value;
@@ -119,18 +113,13 @@ namespace UnityEngine
         {
         }
 
-        public Material(Shader shader) => this.shader = shader;
-
         public Material(Material source)
         {
             this.name = source.name;
-            this.shader = source.shader;
             this.floats = new Dictionary<string, float>(source.floats);
             this.vectors = new Dictionary<string, Vector4>(source.vectors);
             this.textures = new Dictionary<string, Texture>(source.textures);
         }
-
-        public Shader shader { get; set; }
 
         public void SetFloat(string name, float value) => this.floats[name] = value;
         public float GetFloat(string name) => this.floats.GetValueOrDefault(name);
@@ -150,38 +139,26 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
-
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 
         public TextureWrapMode wrapMode { get; set; }
     }
 
+    // Nothing reads a texture's size or pixels here, so it keeps none, and there is no GPU to upload them to.
     public class Texture2D : Texture
     {
-        private Color[] pixels;
-
-        internal Texture2D() : this(0, 0, TextureFormat.ARGB32, false)
+        internal Texture2D()
         {
         }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            this.width = width;
-            this.height = height;
-            this.format = textureFormat;
-            this.pixels = new Color[width * height];
         }
 
-        public TextureFormat format { get; }
+        public void SetPixels(Color[] colors)
+        {
+        }
 
-        public void SetPixels(Color[] colors) => this.pixels = (Color[])colors.Clone();
-
-        public Color[] GetPixels() => (Color[])this.pixels.Clone();
-
-        // The stand-in has no GPU to upload the pixels to; GetPixels already reads them.
         public void Apply()
         {
         }
@@ -191,17 +168,10 @@ namespace UnityEngine
     {
         internal bool created;
 
+        // Nothing reads its size or format here, so it keeps none.
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
         {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
-
-        public int depth { get; }
-
-        public RenderTextureFormat format { get; }
 
         public bool isPowerOfTwo { get; set; }
 
@@ -220,35 +190,40 @@ namespace UnityEngine
         }
     }
 
+    // Only the vertices are read back here, so only they are kept.
     public class Mesh : Object
     {
-        private Vector3[] verts = new Vector3[0], norms = new Vector3[0];
-        private Vector4[] tans = new Vector4[0];
-        private readonly Dictionary<int, Vector2[]> uvs = new Dictionary<int, Vector2[]>();
-        private readonly SortedDictionary<int, int[]> subMeshes = new SortedDictionary<int, int[]>();
+        private Vector3[] verts = new Vector3[0];
+        private Vector3[] norms = new Vector3[0];
 
         public Bounds bounds { get; set; }
 
         public Vector3[] vertices => (Vector3[])this.verts.Clone();
         public Vector3[] normals => (Vector3[])this.norms.Clone();
-        public Vector4[] tangents => (Vector4[])this.tans.Clone();
-        public Vector2[] uv => this.uvs.TryGetValue(0, out Vector2[] uv) ? (Vector2[])uv.Clone() : new Vector2[0];
-        public int[] triangles => this.subMeshes.Values.SelectMany(t => t).ToArray();
         public int vertexCount => this.verts.Length;
 
         public void Clear()
         {
-            this.verts = this.norms = new Vector3[0];
-            this.tans = new Vector4[0];
-            this.uvs.Clear();
-            this.subMeshes.Clear();
+            this.verts = new Vector3[0];
+            this.norms = new Vector3[0];
         }
 
         public void SetVertices(List<Vector3> inVertices) => this.verts = inVertices.ToArray();
+
         public void SetNormals(List<Vector3> inNormals) => this.norms = inNormals.ToArray();
-        public void SetTangents(List<Vector4> inTangents) => this.tans = inTangents.ToArray();
-        public void SetUVs(int channel, List<Vector2> uvs) => this.uvs[channel] = uvs.ToArray();
-        public void SetTriangles(List<int> triangles, int submesh) => this.subMeshes[submesh] = triangles.ToArray();
+
+        // The stand-in draws nothing, so a mesh keeps no tangents, uvs or triangles.
+        public void SetTangents(List<Vector4> inTangents)
+        {
+        }
+
+        public void SetUVs(int channel, List<Vector2> uvs)
+        {
+        }
+
+        public void SetTriangles(List<int> triangles, int submesh)
+        {
+        }
     }
 
     public class MeshFilter : Component
@@ -314,8 +289,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private Matrix4x4? worldToCamera, projection;
-        private Shader replacementShader;
-        private string replacementTag;
 
         public static Camera main => GameObject.live.Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.isActiveAndEnabled);
 
@@ -335,10 +308,9 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public DepthTextureMode depthTextureMode { get; set; }
 
+        // Nothing reads the replacement back, and the stand-in renders nothing with it.
         public void SetReplacementShader(Shader shader, string replacementTag)
         {
-            this.replacementShader = shader;
-            this.replacementTag = replacementTag;
         }
 
         public void Render()
@@ -381,7 +353,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        // The stand-in's own record of every draw, cleared by StandInHost.Reset.
+        // The stand-in's own record of this frame's draws, cleared by StandInHost.Frame and Reset.
         public class DrawCall
         {
             public Mesh Mesh;

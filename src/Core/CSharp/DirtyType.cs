@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: a settings block that notes when it has changed.
+// Part of the game's own code that the module calls: a settings block that notes when it has changed.
 using System.Collections.Generic;
 
 namespace SeltaVel.Core.CSharp

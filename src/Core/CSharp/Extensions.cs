@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: small helpers on game objects and lists.
+// Part of the game's own code that the module calls: small helpers on game objects and lists.
 using System.Collections.Generic;
 using UnityEngine;
 

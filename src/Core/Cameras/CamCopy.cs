@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: copying one camera's view onto another.
+// Part of the game's own code that the module calls: copying one camera's view onto another.
 using UnityEngine;
 
 namespace SeltaVel.Core.Cameras

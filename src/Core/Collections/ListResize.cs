@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: resizing a reused list in place.
+// Part of the game's own code that the module calls: resizing a reused list in place.
 using System.Collections.Generic;
 
 namespace SeltaVel.Core.Collections

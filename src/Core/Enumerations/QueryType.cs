@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: how exactly a water height is asked for.
+// Part of the game's own code that the module calls: how exactly a water height is asked for.
 namespace SeltaVel.Core.Enumerations
 {
     public enum QueryType

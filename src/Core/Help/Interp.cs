@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: straight-line interpolation through two points.
+// Part of the game's own code that the module calls: straight-line interpolation through two points.
 using UnityEngine;
 
 namespace SeltaVel.Core.Help

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: number helpers.
+// Part of the game's own code that the module calls: number helpers.
 using UnityEngine;
 
 namespace SeltaVel.Core.Help

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: random helpers.
+// Part of the game's own code that the module calls: random helpers.
 using UnityEngine;
 
 namespace SeltaVel.Core.Help

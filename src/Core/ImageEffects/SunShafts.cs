@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the camera's sun-shaft image effect, as the sky sets it.
+// Part of the game's own code that the module calls: the camera's sun-shaft image effect, as the sky sets it.
 using UnityEngine;
 
 namespace SeltaVel.Core.ImageEffects

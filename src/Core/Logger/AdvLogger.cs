@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the game's log, written to the engine's.
+// Part of the game's own code that the module calls: the game's log, written to the engine's.
 using UnityEngine;
 
 namespace SeltaVel.Core.Logger

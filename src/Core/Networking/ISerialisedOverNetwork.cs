@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: an object whose state the network view sends.
+// Part of the game's own code that the module calls: an object whose state the network view sends.
 using UnityEngine;
 
 namespace SeltaVel.Core.Networking

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: client-side interpolation of states from the server.
+// Part of the game's own code that the module calls: client-side interpolation of states from the server.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the objects that the network view serialises, by id.
+// Part of the game's own code that the module calls: the objects that the network view serialises, by id.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: one shared pool of each kind.
+// Part of the game's own code that the module calls: one shared pool of each kind.
 using System;
 using System.Collections.Generic;
 

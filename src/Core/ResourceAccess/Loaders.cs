@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: assets from the Resources folder, loaded on first use.
+// Part of the game's own code that the module calls: assets from the Resources folder, loaded on first use.
 using UnityEngine;
 
 namespace SeltaVel.Core.ResourceAccess

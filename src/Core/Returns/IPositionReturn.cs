@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: a position that may stop being valid.
+// Part of the game's own code that the module calls: a position that may stop being valid.
 using UnityEngine;
 
 namespace SeltaVel.Core.Returns

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: where exact water heights come from.
+// Part of the game's own code that the module calls: where exact water heights come from.
 using SeltaVel.Environments.Oceans.Legacy;
 
 namespace SeltaVel.Core.SeaSurface

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the waves of a sea, as the shaders and queries see them.
+// Part of the game's own code that the module calls: the waves of a sea, as the shaders and queries see them.
 using SeltaVel.Core.CSharp;
 using SeltaVel.Core.Timing;
 using SeltaVel.Core.UniverseRepresentation;

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the game's events, raised by its loop.
+// Part of the game's own code that the module calls: the game's events, raised by its loop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the frame's time step.
+// Part of the game's own code that the module calls: the frame's time step.
 namespace SeltaVel.Core.Timing
 {
     public interface ITimer

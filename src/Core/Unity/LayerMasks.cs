@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the game's layer masks.
+// Part of the game's own code that the module calls: the game's layer masks.
 namespace SeltaVel.Core.Unity
 {
     public enum LayerMasks

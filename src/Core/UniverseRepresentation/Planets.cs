@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: the planet and frame of reference that the game sets up.
+// Part of the game's own code that the module calls: the planet and frame of reference that the game sets up.
 using UnityEngine;
 
 namespace SeltaVel.Core.UniverseRepresentation

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: heights and directions on flat and round worlds.
+// Part of the game's own code that the module calls: heights and directions on flat and round worlds.
 using SeltaVel.Core.Enumerations;
 using SeltaVel.Core.SeaSurface;
 using SeltaVel.Core.UniverseRepresentation.Positioning;

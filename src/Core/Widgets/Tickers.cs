@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: timers on real time and on game time.
+// Part of the game's own code that the module calls: timers on real time and on game time.
 using UnityEngine;
 
 namespace SeltaVel.Core.Widgets

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: one-off sounds played in the scene.
+// Part of the game's own code that the module calls: one-off sounds played in the scene.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: positions that are never valid, or follow a transform.
+// Part of the game's own code that the module calls: positions that are never valid, or follow a transform.
 using UnityEngine;
 
 namespace SeltaVel.Core.Returns.Positions

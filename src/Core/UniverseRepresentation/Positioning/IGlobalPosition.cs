@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: a position together with its frame of reference.
+// Part of the game's own code that the module calls: a position together with its frame of reference.
 using UnityEngine;
 
 namespace SeltaVel.Core.UniverseRepresentation.Positioning

@@ -1,4 +1,4 @@
-// Stands in for the rest of the game's code: a scene object that lives in the main frame.
+// Part of the game's own code that the module calls: a scene object that lives in the main frame.
 using UnityEngine;
 
 namespace SeltaVel.Core.UniverseRepresentation.Positioning
