@@ -90,6 +90,10 @@ namespace SeltaVel.Environments.Tests
             _env.TimeOfDay = 23.9f;
             Frames(1);
             Assert.Equal(0.1f, _env.TimeOfDay, 3);
+            _env.TimeOfDay = 23.8f;
+            Frames(1);
+            Assert.Equal(24f, _env.TimeOfDay, 3);
+            _env.TimeOfDay = 0.1f;
             _env.Pause = true;
             Frames(1);
             Assert.Equal(0.1f, _env.TimeOfDay, 3);
@@ -100,6 +104,7 @@ namespace SeltaVel.Environments.Tests
         [Fact]
         public void AreaWeatherIsRecordedThenBlendedInHeldWhileForcedAndNotChosenByClients()
         {
+            _storm.LerpTime = 7f;
             Frames(1);
             Assert.Same(_env.Area, _env.CurrentArea);
             Assert.Null(_env.CurrentWeather);
@@ -160,6 +165,8 @@ namespace SeltaVel.Environments.Tests
             float noonShafts = Sky.SunShaftIntensity.GetNow();
             At(0f);
             Assert.Equal(_env.Cycle.GetCloudBrightnessFactor(0f), Sky.PrecipitationLevel.PhaseMultiple);
+            Assert.Equal(_env.Cycle.GetAmbientLightIntensity(0f), Sky.SunIntensity.PhaseMultiple);
+            Assert.Equal(_env.Cycle.GetWaterReflectivity(0f), Ocean.WaterReflectivity.PhaseMultiple);
             Assert.True(Sky.SunShaftIntensity.GetNow() < noonShafts);
         }
 
@@ -182,6 +189,7 @@ namespace SeltaVel.Environments.Tests
         [Fact]
         public void CloudsStormLayerAndAtmosphereGetTheirShaderValues()
         {
+            Frames(1);
             Apply(_storm);
             At(12f);
             Frames(1);
@@ -190,6 +198,7 @@ namespace SeltaVel.Environments.Tests
             Assert.Equal(10f, MaterialOf("Rain Cloud Layer").GetFloat("_CameraHeightAboveSeaLevel"), 3);
             Assert.Equal(1f, MaterialOf("Sky").GetVector("_SunDir").y, 3);
             Assert.Equal(6000f, MaterialOf("Sky").GetFloat("_PlanetRadius"));
+            Assert.True(GameObject.Find("Rain Cloud Layer").GetComponent<Renderer>().enabled);
             Apply(_clear);
             Frames(1);
             Assert.False(GameObject.Find("Rain Cloud Layer").GetComponent<Renderer>().enabled);
@@ -225,6 +234,7 @@ namespace SeltaVel.Environments.Tests
             Assert.Equal(100f, particles.SnowEmitter.emission.rateOverTime.constant);
             Assert.Equal(50f, particles.MistEmitter.emission.rateOverTime.constant);
             Assert.Equal(ParticleSystemSimulationSpace.World, particles.RainEmitter.main.simulationSpace);
+            Assert.Equal(ParticleSystemSimulationSpace.World, particles.SnowEmitter.main.simulationSpace);
             _cam.transform.position = new Vector3(0f, 60f, 0f);
             Frames(1);
             Assert.Equal(400f, particles.RainEmitter.emission.rateOverTime.constant, 2);
@@ -238,11 +248,14 @@ namespace SeltaVel.Environments.Tests
         {
             Apply(_storm);
             Frames(1);
-            Assert.True(Source("Rain SoundFX").isPlaying && Source("Rain SoundFX").loop);
+            foreach (var name in new[] { "Rain SoundFX", "Storm SFX", "Ambient SFX" })
+            {
+                Assert.True(Source(name).isPlaying && Source(name).loop);
+                Near(new Vector3(0f, 15f, 0f), Source(name).transform.position);
+            }
             Assert.Equal(0.8f, Source("Rain SoundFX").volume);
             Assert.Equal(0.9f, Source("Storm SFX").volume);
             Assert.Equal(0.7f, Source("Ambient SFX").volume);
-            Near(new Vector3(0f, 15f, 0f), Source("Storm SFX").transform.position);
         }
 
         [Fact]
@@ -282,11 +295,13 @@ namespace SeltaVel.Environments.Tests
         {
             var particles = new CamParticles(_cam.transform);
             _env.GameInputs.CamParticles = particles;
+            Prefs.RequiredAboveWaterNearClipPlane = 0.5f;
             Frames(1);
             float density = FogCalcs.FogLinearFarDistanceToExponentialSquaredDensity(500f + 4f * 10f) * Sky.FogDensity.GetNow();
             Assert.Equal(density, RenderSettings.fogDensity, 6);
             Assert.Equal(CameraClearFlags.Skybox, _cam.clearFlags);
             Assert.Equal(Prefs.RequiredAboveWaterFarClipPlane, _cam.farClipPlane);
+            Assert.Equal(0.5f, _cam.nearClipPlane);
             _cam.transform.position = new Vector3(0f, -5f, 0f);
             Frames(1);
             Fog fog = Sky.SkyFog;
@@ -296,6 +311,10 @@ namespace SeltaVel.Environments.Tests
             var splash = GameObject.Find("Sound").GetComponent<AudioSource>();
             Assert.True(splash.isPlaying);
             Assert.Same(_env.GameInputs.SplashNoise.Clip, splash.clip);
+            splash.gameObject.name = "First splash";
+            Prefs.ClarityFactor = 2f;
+            Frames(1);
+            Assert.Null(GameObject.Find("Sound"));
             _env.GameInputs.IsCamInSealedSpace = true;
             Prefs.ClarityFactor = 2f;
             Frames(1);
@@ -326,7 +345,7 @@ namespace SeltaVel.Environments.Tests
             Assert.True((gull.position - start).magnitude > 0.01f);
             Prefs.SeagullCount = 0;
             Frames(1);
-            Assert.Single(flock.Cast<Transform>());
+            Assert.NotSame(gull, flock.Cast<Transform>().Single());
         }
 
         [Fact]
@@ -338,6 +357,9 @@ namespace SeltaVel.Environments.Tests
             Assert.Equal(_clear.WaveAmplitude, Waves.Amplitude);
             Assert.Equal(Waves.Time, Shader.GetGlobalFloat("_InTime"));
             Assert.True(Shader.IsKeywordEnabled("HYDRO_SSR") && Shader.IsKeywordEnabled("HYDRO_SHOREFX"));
+            Options.RenderShoreFx = false;
+            Frames(1);
+            Assert.False(Shader.IsKeywordEnabled("HYDRO_SHOREFX"));
             Assert.False(Shader.IsKeywordEnabled("HYDRO_PLANAR_REFELCT"));
             Assert.Contains(Graphics.Draws, d => d.Material == R_Ocean.HydroformMat.Get() && d.Camera == _cam && d.Layer == 4);
             Assert.Contains(Graphics.Draws, d => d.Material == R_Ocean.BrimMat.Get());
@@ -346,6 +368,7 @@ namespace SeltaVel.Environments.Tests
         [Fact]
         public void WaveFrequencyChangesAtTheMidTimeOfTheFade()
         {
+            _clear.WaveFrequency = 0.6f;
             Apply(_clear);
             Frames(1);
             Assert.Equal(_clear.WaveFrequency, Waves.Frequency);
@@ -361,6 +384,7 @@ namespace SeltaVel.Environments.Tests
         public void PlanarReflectionMirrorsTheCameraAndTheHeightCameraFollowsIt()
         {
             Options.WaterReflectionType = ReflectionType.PLANAR;
+            _cam.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
             Camera rendered = null;
             GameEvents.RenderInSecondaryCamera.RegWithEvent(c => rendered = c);
             Frames(1);
@@ -369,6 +393,8 @@ namespace SeltaVel.Environments.Tests
             Assert.Equal(1, reflect.RenderCount);
             Assert.True(Shader.IsKeywordEnabled("HYDRO_PLANAR_REFELCT"));
             Assert.Equal(2f * 2.07f - 10f, reflect.transform.position.y, 3);
+            Assert.Equal(330f, reflect.transform.eulerAngles.x, 2);
+            Assert.Equal(0, reflect.cullingMask & (1 << 4));
             Assert.False(GL.invertCulling);
             Assert.Equal(new Vector4(-1024f, 100f, -1024f, 0f), Shader.GetGlobalVector("_HeightFieldStartPos"));
             Assert.NotNull(Shader.GetGlobalTexture("_HydroHeightTex"));
@@ -388,6 +414,8 @@ namespace SeltaVel.Environments.Tests
         public void CpuOceanDrawsWhenForcedAndForASecondCamera()
         {
             var legacy = R_Ocean.LegacyOceanMaterial.Get();
+            _clear.CpuOceanWaterColorModifier = new Color(1f, 0f, 0f, 1f);
+            Apply(_clear);
             Options.ForceCpuOcean = true;
             Frames(1);
             Assert.Same(_env.Ocean.CpuOcean, WaveQuery.CpuOceanOverride);
@@ -416,6 +444,10 @@ namespace SeltaVel.Environments.Tests
             At(20f);
             Assert.Same(cube, Ocean.Hydrofoam.reflectFX.SkyBox);
             Frames(10);
+            Assert.Null(Ocean.Hydrofoam.reflectFX.SkyBox);
+            Frames(15);
+            Apply(_storm);
+            Frames(15);
             Assert.Null(Ocean.Hydrofoam.reflectFX.SkyBox);
         }
 
@@ -456,6 +488,8 @@ namespace SeltaVel.Environments.Tests
             var clouds = GameObject.Find("Cloud Handler").transform;
             Near(new Vector3(20f, -6000f, 30f), clouds.position);
             Near(Vector3.one * 7000f, clouds.localScale);
+            Near(Vector3.one * 7250f, GameObject.Find("Sky Handler").transform.localScale);
+            Near(clouds.position, GameObject.Find("Storm Cloud Handler").transform.position);
         }
 
         [Fact]
@@ -473,6 +507,7 @@ namespace SeltaVel.Environments.Tests
         public void ServerWritesTimeOfDayAndWaveTimeAndClientsInterpolateThem()
         {
             _env.TimeOfDay = 10f;
+            Waves.Time = 3f;
             var written = new BitStream(true);
             NetworkViewSerialisationInterface.Serialise(1, written, 0);
             NetworkViewSerialisationInterface.Serialise(2, written, 0);
@@ -506,9 +541,15 @@ namespace SeltaVel.Environments.Tests
             Assert.Null(_env.CurrentArea);
             Assert.Null(Ocean.FrequencyToggler);
             _env.TearDown();
+            _env.TimeOfDay = 15f;
+            PlanetList.MainFrame.SeaLevel = 3f;
+            GameEvents.StartEvent.Raise();
+            GameEvents.OriginMoved.Raise();
             Frames(1);
-            Assert.Equal(8f, _env.TimeOfDay);
+            Assert.Equal(15f, _env.TimeOfDay);
             Assert.Null(_env.CurrentArea);
+            Assert.Equal(0f, Ocean.Hydrofoam.waveConstruction.WaterHeight);
+            Assert.Empty(Graphics.Draws);
         }
     }
 }
