@@ -363,6 +363,10 @@ namespace SeltaVel.Environments.Tests
             Assert.False(Shader.IsKeywordEnabled("HYDRO_PLANAR_REFELCT"));
             Assert.Contains(Graphics.Draws, d => d.Material == R_Ocean.HydroformMat.Get() && d.Camera == _cam && d.Layer == 4);
             Assert.Contains(Graphics.Draws, d => d.Material == R_Ocean.BrimMat.Get());
+            Ocean.Hydrofoam.waveConstruction.patchSize = 256;
+            Options.GpuWaterVertexDensity = 1f;
+            Frames(1);
+            Assert.All(Graphics.Draws, d => Assert.True(d.Mesh.vertexCount <= 65535));
         }
 
         [Fact]

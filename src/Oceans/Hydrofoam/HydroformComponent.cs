@@ -415,9 +415,9 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
 
             if (this.shoreFX.enableRefraction)
             {
-                // Refraction needs the camera depth texture. The mode is only ever set here, never
-                // reset.
-                main.depthTextureMode = DepthTextureMode.Depth;
+                // Refraction needs the camera depth texture. The depth flag is only ever added here,
+                // never removed.
+                main.depthTextureMode |= DepthTextureMode.Depth;
             }
             Vector3 position = main.transform.position;
             // Uses the GPU-adjusted projection so that its inverse, sent as _InvCamProj, matches
@@ -458,7 +458,7 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             }
             Shader.SetGlobalFloat("_MeshScale", 1.1f + num2);
             IGlobalPosition globalPosition = Get.CamData.GlobalPosition;
-            if (globalPosition?.GetFrame() != null)
+            if (globalPosition?.GetFrame()?.PlanetInfo?.Planet != null)
             {
                 Vector3 v = SeltaVel.Core.UniverseRepresentation.UniMath.GlobalPosition.GravityDirection(globalPosition);
                 float altitude = SeltaVel.Core.UniverseRepresentation.UniMath.GlobalPosition.GetAltitude(globalPosition);

@@ -1,6 +1,6 @@
 /*
  * Builds the water grid as a set of strip meshes and builds a 50×50 brim mesh. Both sit in a unit
- * square: the strips span x from 0 to 1, and the brim spans -1 to 1. Each strip stays within 65536
+ * square: the strips span x from 0 to 1, and the brim spans -1 to 1. Each strip stays within 65535
  * vertices. Under unit tests no Unity meshes are made, but the strip split still runs and logs a
  * count of zero.
  */
@@ -44,19 +44,19 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Meshes
 			int num3 = num * num2;
 			int num4 = num3;
 			int num5 = 0;
-			// Full strips get 65536 / 1200 = 54 rows, and neighbouring strips share one row. The
+			// Full strips get 65535 / 1200 = 54 rows, and neighbouring strips share one row. The
 			// count drops by 1200 × 53 each time, so 22 full strips leave 40,800. The last strip
-			// takes (40,800 + 1200) / 1200 = 35 rows, for 23 meshes in all.
-			while (num4 > 0)
+			// takes 40,800 / 1200 = 34 rows, for 23 meshes in all.
+			while (num4 > num)
 			{
 				int num6;
 				if (num4 < 65536)
 				{
-					num6 = num4 + num;
+					num6 = num4;
 				}
 				else
 				{
-					num6 = 65536;
+					num6 = 65535;
 				}
 				int num7 = num6 = num6 / num;
 				// The strip's start as a fraction of all rows. The second strip starts at 53 /
