@@ -378,7 +378,7 @@ namespace UnityEngine
     {
         public const float PI = MathF.PI;
         public const float Deg2Rad = PI / 180;
-        public const float Rad2Deg = 180 / PI;
+        public const float Rad2Deg = 1 / Deg2Rad;
 
         public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);

@@ -7,10 +7,8 @@
  * dirty flag is raised. The server writes wave time to the stream, and clients feed received
  * values into NI and sample it at the current network time.
  */
-using System.Runtime.CompilerServices;
 using SeltaVel.Core;
 using static SeltaVel.Core.Constants;
-using SeltaVel.Core.CSharp;
 using SeltaVel.Core.Help;
 using SeltaVel.Core.Logger;
 using SeltaVel.Core.Networking;
@@ -221,7 +219,7 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             // evaluation stops at the first block reporting dirty, and later blocks are read on
             // later frames. The deep foam flag is read only when every earlier check comes out
             // false.
-            if (!(this._once && !this.reflectFX.UseDirty() && !this.shoreFX.UseDirty() && !this.subsurfaceFX.UseDirty() && !this.surfaceFX.UseDirty() && !this.waveConstruction.UseDirty() && !((DirtyType) this.waveSettings).UseDirty() && !this.shoreFX.shoreFoam.UseDirty()) || this.shoreFX.deepFoam.UseDirty())
+            if (!(this._once && !this.reflectFX.UseDirty() && !this.shoreFX.UseDirty() && !this.subsurfaceFX.UseDirty() && !this.surfaceFX.UseDirty() && !this.waveConstruction.UseDirty() && !this.waveSettings.UseDirty() && !this.shoreFX.shoreFoam.UseDirty()) || this.shoreFX.deepFoam.UseDirty())
             {
                 this._once = true;
                 UpdateWhenParametersChanged(sun);
@@ -279,27 +277,24 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             Shader.SetGlobalColor("_WaterColor", this.surfaceFX.WaterColor);
             Shader.SetGlobalColor("_SSSColor", this.subsurfaceFX.SubsurfaceColor);
             // Packs amplitude, frequency, speed and chop into x, y, z and w.
-            Vector4 value = new Vector4(this.waveSettings.Amplitude, this.waveSettings.Frequency, this.waveSettings.Speed, this.waveSettings.Chop);
-            Shader.SetGlobalVector("_WaveData", value);
+            Shader.SetGlobalVector("_WaveData", new Vector4(this.waveSettings.Amplitude, this.waveSettings.Frequency, this.waveSettings.Speed, this.waveSettings.Chop));
             Shader.SetGlobalFloat("_WaveSmoothness", this.waveSettings.Smooth);
             Shader.SetGlobalFloat("_MinWaveAmp", this.shoreFX.MinWaveAmp);
             // The direction is converted from degrees to radians.
-            float d = Mathf.Cos(this.waveSettings.direction * 0.017453292f);
-            float d2 = Mathf.Sin(this.waveSettings.direction * 0.017453292f);
+            float cos = Mathf.Cos(this.waveSettings.direction * Mathf.Deg2Rad);
+            float sin = Mathf.Sin(this.waveSettings.direction * Mathf.Deg2Rad);
             // Packs a 2×2 rotation matrix as (cos, -sin, sin, cos). At 45° this is about (0.707,
             // -0.707, 0.707, 0.707).
-            Vector4 value2 = new Vector4(d, -d2, d2, d);
-            Shader.SetGlobalVector("_WaveDirRotMat", value2);
+            Shader.SetGlobalVector("_WaveDirRotMat", new Vector4(cos, -sin, sin, cos));
             Shader.SetGlobalColor("_FoamColor", this.shoreFX.FoamColor);
             Shader.SetGlobalVector("_FoamData", new Vector3(this.shoreFX.shoreFoam.lowFreq, this.shoreFX.shoreFoam.highFreq, this.shoreFX.shoreFoam.speed));
             Shader.SetGlobalVector("_FoamDepth", new Vector2(this.shoreFX.shoreFoam.depthLowFreq, this.shoreFX.shoreFoam.depthHighFreq));
             Shader.SetGlobalVector("_DeepFoamData", new Vector3(this.shoreFX.deepFoam.lowFreq, this.shoreFX.deepFoam.highFreq, this.shoreFX.deepFoam.speed));
             Shader.SetGlobalVector("_DeepFoamData2", new Vector3(this.shoreFX.deepFoam.threshold, this.shoreFX.deepFoam.lowFreqPower, this.shoreFX.deepFoam.highFreqPower));
             Shader.SetGlobalVector("_ShoreData", new Vector3(this.shoreFX.WaterClarity * ClarityFactor, this.shoreFX.waveDampDepth, 0f));
-            Vector2 value3 = new Vector2(this.surfaceFX.reflectPower, this.surfaceFX.reflectBlend);
-            Shader.SetGlobalVector("_FresnelData", value3);
-            Shader.SetGlobalFloat("_OctavesPix", (float) this.waveSettings.PixComplexity);
-            Shader.SetGlobalFloat("_OctavesVert", (float) this.waveSettings.VertComplexity);
+            Shader.SetGlobalVector("_FresnelData", new Vector2(this.surfaceFX.reflectPower, this.surfaceFX.reflectBlend));
+            Shader.SetGlobalFloat("_OctavesPix", this.waveSettings.PixComplexity);
+            Shader.SetGlobalFloat("_OctavesVert", this.waveSettings.VertComplexity);
             // When there is no main frame or planet, the horizon and planet radius globals keep
             // their previous values.
             IPlanetConstants planetConstants = PlanetList.MainFrame?.PlanetInfo?.Planet;
@@ -333,8 +328,7 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             {
                 Shader.EnableKeyword("HYDRO_SPECULAR");
                 // A light's forward vector points the way the light travels.
-                Vector3 vector = this.surfaceFX.specularLight.transform.forward;
-                Shader.SetGlobalVector("_LightDir", vector);
+                Shader.SetGlobalVector("_LightDir", this.surfaceFX.specularLight.transform.forward);
                 Shader.SetGlobalColor("_SpecularColor", this.surfaceFX.SpecularColor * this.surfaceFX.SpecularBrightness);
                 Shader.SetGlobalFloat("_SpecularPower", this.surfaceFX.SpecularPower);
             }
@@ -392,12 +386,10 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             {
                 Shader.DisableKeyword("HYDRO_PLANAR_REFELCT");
             }
-            Vector3 value4 = new Vector3(this.subsurfaceFX.SSSPower, this.subsurfaceFX.SSSThreshold, this.subsurfaceFX.SSSHeightCutoff);
-            Shader.SetGlobalVector("_SSSData", value4);
+            Shader.SetGlobalVector("_SSSData", new Vector3(this.subsurfaceFX.SSSPower, this.subsurfaceFX.SSSThreshold, this.subsurfaceFX.SSSHeightCutoff));
             Shader.SetGlobalFloat("_ReflectDistortion", this.reflectFX.ReflectionDistortion);
             // The multiplier scales every channel: (0.5, 1, 0.85, 1) × 2 gives (1, 2, 1.7, 2).
-            Color value5 = this.shoreFX.shallowColor * this.shoreFX.shallowColorMultiplier;
-            Shader.SetGlobalColor("_ShallowWaterColor", value5);
+            Shader.SetGlobalColor("_ShallowWaterColor", this.shoreFX.shallowColor * this.shoreFX.shallowColorMultiplier);
             this._drawer.UpdateUnderwaterParameters(this.underwater);
         }
         
@@ -424,47 +416,47 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
             // what the shader sees.
             Matrix4x4 gpuprojectionMatrix = GL.GetGPUProjectionMatrix(main.projectionMatrix, false);
             Matrix4x4 worldToLocalMatrix = main.transform.worldToLocalMatrix;
-            Vector3 vector = new GridCalculator().SimpleCalc(main.transform, this.waveConstruction.patchSize);
+            Vector3 patchStart = new GridCalculator().SimpleCalc(main.transform, this.waveConstruction.patchSize);
             Shader.SetGlobalFloat("_HydroFogDensity", RenderSettings.fogDensity);
             // Each coordinate of the patch origin goes through RIncrement with a step of
             // 1/VertDensity. A density of 0.5 gives a step of 2.
-            vector.x = Rounding.RIncrement(vector.x, 1f / this.waveConstruction.VertDensity);
-            vector.y = Rounding.RIncrement(vector.y, 1f / this.waveConstruction.VertDensity);
-            vector.z = Rounding.RIncrement(vector.z, 1f / this.waveConstruction.VertDensity);
+            patchStart.x = Rounding.RIncrement(patchStart.x, 1f / this.waveConstruction.VertDensity);
+            patchStart.y = Rounding.RIncrement(patchStart.y, 1f / this.waveConstruction.VertDensity);
+            patchStart.z = Rounding.RIncrement(patchStart.z, 1f / this.waveConstruction.VertDensity);
 
-            Shader.SetGlobalVector("_PatchStartPos", vector);
-            Shader.SetGlobalFloat("_PatchSize", (float) this.waveConstruction.patchSize);
-            Shader.SetGlobalVector("_FrameShift", (Vector4) WaveSettings.Shift);
+            Shader.SetGlobalVector("_PatchStartPos", patchStart);
+            Shader.SetGlobalFloat("_PatchSize", this.waveConstruction.patchSize);
+            Shader.SetGlobalVector("_FrameShift", WaveSettings.Shift);
             Shader.SetGlobalFloat("_ScreenAspect", main.aspect);
             Shader.SetGlobalVector("_CamPosition", position);
             Shader.SetGlobalMatrix("_InvCamProj", gpuprojectionMatrix.inverse);
             Shader.SetGlobalMatrix("_CamView", worldToLocalMatrix);
             Shader.SetGlobalFloat("_InTime", this.waveSettings.Time);
-            float num = main.transform.eulerAngles.z;
+            float roll = main.transform.eulerAngles.z;
 
-            Shader.SetGlobalFloat("_CamRollAngle", -num * 0.017453292f);
+            Shader.SetGlobalFloat("_CamRollAngle", -roll * Mathf.Deg2Rad);
             // Folds the roll into [0, 90). The scale then rises from 1 at 0° to 1.5 at 45° and
             // falls back to 1 at 90°. A roll of 30° gives 1.333 and a mesh scale of 2.433, and
             // 100° folds to 10° and gives 2.211.
-            num -= 90f * Mathf.Floor(num / 90f);
-            float num2 = 1f;
-            if (num <= 45f)
+            roll -= 90f * Mathf.Floor(roll / 90f);
+            float rollScale;
+            if (roll <= 45f)
             {
-                num2 = Mathf.Lerp(1f, 1.5f, num / 45f);
+                rollScale = Mathf.Lerp(1f, 1.5f, roll / 45f);
             }
             else
             {
-                num2 = Mathf.Lerp(1.5f, 1f, (num - 45f) / 45f);
+                rollScale = Mathf.Lerp(1.5f, 1f, (roll - 45f) / 45f);
             }
-            Shader.SetGlobalFloat("_MeshScale", 1.1f + num2);
+            Shader.SetGlobalFloat("_MeshScale", 1.1f + rollScale);
             IGlobalPosition globalPosition = Get.CamData.GlobalPosition;
             if (globalPosition?.GetFrame()?.PlanetInfo?.Planet != null)
             {
-                Vector3 v = SeltaVel.Core.UniverseRepresentation.UniMath.GlobalPosition.GravityDirection(globalPosition);
-                float altitude = SeltaVel.Core.UniverseRepresentation.UniMath.GlobalPosition.GetAltitude(globalPosition);
+                Vector3 gravityDirection = UniMath.GlobalPosition.GravityDirection(globalPosition);
+                float altitude = UniMath.GlobalPosition.GetAltitude(globalPosition);
                 // Builds a rotation whose up axis is the reverse of gravity, with forward taken
                 // from the cross product of up and world right.
-                var grav = -v;
+                var grav = -gravityDirection;
                 var right = Vector3.Cross(grav, Vector3.right);
                 var rot = Quaternion.LookRotation(right, grav);
                 var mat = Matrix4x4.TRS(Vector3.zero, rot, Vector3.one);
@@ -478,11 +470,10 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
                 // the horizon, and the angle acos(6000/6100) ≈ 10.39° is sent as _phi ≈ 0.181 rad.
                 if (altitude > 0f)
                 {
-                    float num3 = Mathf.Sqrt(Mathf.Pow(planetRadius + altitude, 2f) - Mathf.Pow(planetRadius, 2f));
-                    float num4 = 57.29578f * Mathf.Acos(planetRadius / (planetRadius + altitude));
-                    float num5 = 90f - (90f - num4);
-                    Shader.SetGlobalFloat("_phi", 0.017453292f * num5);
-                    Shader.SetGlobalFloat("_d", num3);
+                    float horizonDistance = Mathf.Sqrt(Mathf.Pow(planetRadius + altitude, 2f) - Mathf.Pow(planetRadius, 2f));
+                    float horizonAngle = Mathf.Rad2Deg * Mathf.Acos(planetRadius / (planetRadius + altitude));
+                    Shader.SetGlobalFloat("_phi", Mathf.Deg2Rad * horizonAngle);
+                    Shader.SetGlobalFloat("_d", horizonDistance);
                 }
             }
         }
@@ -492,20 +483,19 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam
         /// </summary>
         public void WriteStream(BitStream stream)
         {
-            float num = 0f;
-            num = this.waveSettings.Time;
-            stream.Serialize(ref num);
+            float time = this.waveSettings.Time;
+            stream.Serialize(ref time);
         }
 
         public void ReadStream(BitStream stream, double serialisationTime)
         {
-            float val = 0f;
-            stream.Serialize(ref val);
+            float time = 0f;
+            stream.Serialize(ref time);
             // Queues the received time in NI, stamped with the serialisation time, for RunUpdate
             // to sample.
             this.NI.NewState(new State(new float[]
             {
-                val
+                time
             }, (float) serialisationTime));
         }
 
