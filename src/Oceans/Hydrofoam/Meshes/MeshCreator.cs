@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using SeltaVel.Core.Collections;
 using static SeltaVel.Core.Constants;
 using SeltaVel.Core.Logger;
@@ -39,36 +38,34 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Meshes
 			}
 			// The grid is square. With patchSize 1200 and density 1, it is 1200 × 1200, or
 			// 1,440,000 vertices.
-			int num = (int)((float)patchSize * vertDensity);
-			int num2 = (int)((float)patchSize * vertDensity);
-			int num3 = num * num2;
-			int num4 = num3;
-			int num5 = 0;
+			int columns = (int)(patchSize * vertDensity);
+			int rows = (int)(patchSize * vertDensity);
+			int remainingVerts = columns * rows;
+			int startRow = 0;
 			// Full strips get 65535 / 1200 = 54 rows, and neighbouring strips share one row. The
 			// count drops by 1200 × 53 each time, so 22 full strips leave 40,800. The last strip
 			// takes 40,800 / 1200 = 34 rows, for 23 meshes in all.
-			while (num4 > num)
+			while (remainingVerts > columns)
 			{
-				int num6;
-				if (num4 < 65536)
+				int stripVerts;
+				if (remainingVerts < MAX_VERTS)
 				{
-					num6 = num4;
+					stripVerts = remainingVerts;
 				}
 				else
 				{
-					num6 = 65535;
+					stripVerts = MAX_VERTS - 1;
 				}
-				int num7 = num6 = num6 / num;
+				int stripRows = stripVerts / columns;
 				// The strip's start as a fraction of all rows. The second strip starts at 53 /
 				// 1199.
-				float startOffset = (float)num5 / (float)(num2 - 1);
+				float startOffset = (float)startRow / (rows - 1);
 				if (!Get.IsUnitTesting)
 				{
-					Mesh item = this.CreateMesh(num, num7, startOffset, num2);
-					this.mMeshList.Add(item);
+					this.mMeshList.Add(this.CreateMesh(columns, stripRows, startOffset, rows));
 				}
-				num4 -= num * (num7 - 1);
-				num5 += num7 - 1;
+				remainingVerts -= columns * (stripRows - 1);
+				startRow += stripRows - 1;
 			}
 			AdvLogger.LogInfo(string.Format("Created {0} water meshes", this.mMeshList.Count), LogOptions.None);
 		}
@@ -80,37 +77,35 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Meshes
 			mesh.name = "Water Grid";
 			// The shared scratch lists are resized and refilled for each mesh.
 			this.verts.Resize(numVertsX * numVertsY, false, default(Vector3));
-			float num = 1f / (float)(numVertsX - 1);
-			float num2 = 1f / (float)(totalRows - 1);
+			float stepX = 1f / (numVertsX - 1);
+			float stepZ = 1f / (totalRows - 1);
 			for (int i = 0; i < numVertsY; i++)
 			{
 				for (int j = 0; j < numVertsX; j++)
 				{
-					Vector3 value = new Vector3(num * (float)j, 0f, startOffset + num2 * (float)i);
-					this.verts[i * numVertsX + j] = value;
+					this.verts[i * numVertsX + j] = new Vector3(stepX * j, 0f, startOffset + stepZ * i);
 				}
 			}
 			mesh.SetVertices(this.verts);
-			int num3 = (numVertsX - 1) * (numVertsY - 1) * 6;
-			this.triangles.Resize(num3, false, 0);
-			int num4 = 0;
-			int num5 = 0;
+			this.triangles.Resize((numVertsX - 1) * (numVertsY - 1) * 6, false, 0);
+			int index = 0;
+			int vertex = 0;
 			for (int k = 0; k < numVertsY - 1; k++)
 			{
 				for (int l = 0; l < numVertsX - 1; l++)
 				{
 					// Each cell makes two triangles from its corner v: (v, v+X, v+1) and (v+1,
 					// v+X, v+X+1).
-					this.triangles[num4++] = num5;
-					this.triangles[num4++] = num5 + numVertsX;
-					this.triangles[num4++] = num5 + 1;
-					this.triangles[num4++] = num5 + 1;
-					this.triangles[num4++] = num5 + numVertsX;
-					this.triangles[num4++] = num5 + numVertsX + 1;
-					num5++;
+					this.triangles[index++] = vertex;
+					this.triangles[index++] = vertex + numVertsX;
+					this.triangles[index++] = vertex + 1;
+					this.triangles[index++] = vertex + 1;
+					this.triangles[index++] = vertex + numVertsX;
+					this.triangles[index++] = vertex + numVertsX + 1;
+					vertex++;
 				}
 				// Skips the last vertex of each row so that cells do not wrap onto the next row.
-				num5++;
+				vertex++;
 			}
 			mesh.SetTriangles(this.triangles, 0);
 			// The bounds are fixed rather than computed from the vertices.
@@ -123,37 +118,35 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Meshes
 			mesh.Clear();
 			mesh.name = "Brim Mesh";
 			// A 50 × 50 grid from -1 to 1 in x and y gives 49 × 49 × 6 = 14,406 indices.
-			int num = 50;
-			int num2 = 50;
-			this.verts.Resize(num * num2, false, default(Vector3));
-			float num3 = 2f / (float)(num - 1);
-			float num4 = 2f / (float)(num2 - 1);
-			for (int i = 0; i < num2; i++)
+			int columns = 50;
+			int rows = 50;
+			this.verts.Resize(columns * rows, false, default(Vector3));
+			float stepX = 2f / (columns - 1);
+			float stepY = 2f / (rows - 1);
+			for (int i = 0; i < rows; i++)
 			{
-				for (int j = 0; j < num; j++)
+				for (int j = 0; j < columns; j++)
 				{
-					Vector3 value = new Vector3(-1f + num3 * (float)j, -1f + num4 * (float)i, 0f);
-					this.verts[i * num + j] = value;
+					this.verts[i * columns + j] = new Vector3(-1f + stepX * j, -1f + stepY * i, 0f);
 				}
 			}
 			mesh.SetVertices(this.verts);
-			int num5 = (num - 1) * (num2 - 1) * 6;
-			this.triangles.Resize(num5, false, 0);
-			int num6 = 0;
-			int num7 = 0;
-			for (int k = 0; k < num2 - 1; k++)
+			this.triangles.Resize((columns - 1) * (rows - 1) * 6, false, 0);
+			int index = 0;
+			int vertex = 0;
+			for (int k = 0; k < rows - 1; k++)
 			{
-				for (int l = 0; l < num - 1; l++)
+				for (int l = 0; l < columns - 1; l++)
 				{
-					this.triangles[num6++] = num7;
-					this.triangles[num6++] = num7 + num;
-					this.triangles[num6++] = num7 + 1;
-					this.triangles[num6++] = num7 + 1;
-					this.triangles[num6++] = num7 + num;
-					this.triangles[num6++] = num7 + num + 1;
-					num7++;
+					this.triangles[index++] = vertex;
+					this.triangles[index++] = vertex + columns;
+					this.triangles[index++] = vertex + 1;
+					this.triangles[index++] = vertex + 1;
+					this.triangles[index++] = vertex + columns;
+					this.triangles[index++] = vertex + columns + 1;
+					vertex++;
 				}
-				num7++;
+				vertex++;
 			}
 			mesh.SetTriangles(this.triangles, 0);
 			mesh.bounds = new Bounds(Vector3.zero, new Vector3(300f, 300f, 300f));

@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using SeltaVel.Core.CSharp;
 using UnityEngine;
 
@@ -20,11 +19,7 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Texturing
         /// </summary>
         public bool NotOkay()
         {
-            if (this._OctaveTex == null || !this._OctaveTex.IsCreated())
-            {
-                return true;
-            }
-            return false;
+            return this._octaveTex == null || !this._octaveTex.IsCreated();
         }
 
         private RenderTexture GetTexture(int texSize)
@@ -33,20 +28,19 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Texturing
             // creation on the first call.
             if (this._currentTexturesSize != texSize)
             {
-                if (this._OctaveTex != null)
+                if (this._octaveTex != null)
                 {
-                    UnityEngine.Object.DestroyImmediate(this._OctaveTex);
+                    UnityEngine.Object.DestroyImmediate(this._octaveTex);
                 }
-                this._OctaveTex = new RenderTexture(texSize, texSize, 0, RenderTextureFormat.RFloat);
+                this._octaveTex = new RenderTexture(texSize, texSize, 0, RenderTextureFormat.RFloat);
                 this._currentTexturesSize = texSize;
             }
-            return this._OctaveTex;
+            return this._octaveTex;
         }
 
         public void CreateWaveTex(int texSize)
         {
-            GameObject gameObject = new GameObject("_TempCam");
-            Camera camera = gameObject.EnsureComponent<Camera>();
+            Camera camera = new GameObject("_TempCam").EnsureComponent<Camera>();
             camera.clearFlags = CameraClearFlags.SolidColor;
             // Pixels that the quad does not cover stay white, because the clear colour is white.
             camera.backgroundColor = Color.white;
@@ -57,9 +51,9 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Texturing
             texture.useMipMap = true;
             texture.wrapMode = TextureWrapMode.Repeat;
             texture.hideFlags = HideFlags.HideAndDontSave;
-            GameObject gameObject2 = new GameObject("RTQuad");
-            gameObject2.AddComponent<MeshRenderer>();
-            gameObject2.AddComponent<MeshFilter>();
+            GameObject quad = new GameObject("RTQuad");
+            quad.AddComponent<MeshRenderer>();
+            quad.AddComponent<MeshFilter>();
             Mesh mesh = new Mesh
             {
                 name = "QuadMesh"
@@ -80,18 +74,16 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Texturing
             this.triangles.Add(3);
             mesh.SetVertices(this.verts);
             mesh.SetTriangles(this.triangles, 0);
-            gameObject2.GetComponent<MeshFilter>().mesh = mesh;
+            quad.GetComponent<MeshFilter>().mesh = mesh;
             // Places the quad 10 units in front of the camera, which keeps identity rotation.
-            gameObject2.transform.position = new Vector3(0f, 0f, 10f);
+            quad.transform.position = new Vector3(0f, 0f, 10f);
             camera.transform.position = Vector3.zero;
             camera.transform.rotation = Quaternion.identity;
-            Material material = R_Ocean.OctaveMat.Get();
-            gameObject2.GetComponent<Renderer>().material = material;
-            Shader shader = R_Ocean.OctaveShader.Get();
-            Shader.SetGlobalFloat("_TexSize", (float)texSize);
+            quad.GetComponent<Renderer>().material = R_Ocean.OctaveMat.Get();
+            Shader.SetGlobalFloat("_TexSize", texSize);
             // Only objects with a HydroTag in their shader are drawn, and they use the octave
             // shader.
-            camera.SetReplacementShader(shader, "HydroTag");
+            camera.SetReplacementShader(R_Ocean.OctaveShader.Get(), "HydroTag");
             camera.targetTexture = texture;
             camera.Render();
             // The target is cleared after rendering so the temporary camera no longer holds the
@@ -102,17 +94,17 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Texturing
             // DestroyImmediate.
             if (Application.isPlaying)
             {
-                UnityEngine.Object.Destroy(gameObject2);
+                UnityEngine.Object.Destroy(quad);
                 UnityEngine.Object.Destroy(camera.gameObject);
                 UnityEngine.Object.Destroy(mesh);
                 return;
             }
-            UnityEngine.Object.DestroyImmediate(gameObject2);
+            UnityEngine.Object.DestroyImmediate(quad);
             UnityEngine.Object.DestroyImmediate(camera.gameObject);
             UnityEngine.Object.DestroyImmediate(mesh);
         }
 
-        private RenderTexture _OctaveTex;
+        private RenderTexture _octaveTex;
 
         private int _currentTexturesSize = -1;
 
