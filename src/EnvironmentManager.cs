@@ -173,9 +173,9 @@ namespace SeltaVel.Environments
         {
             // When weather is fixed, area tracking is skipped entirely, so CurrentArea keeps
             // whatever it last held.
-            var wf = inputs.Preferences.WeatherFixed;
+            var weatherFixed = inputs.Preferences.WeatherFixed;
 
-            if (!wf)
+            if (!weatherFixed)
             {
                 // Entering a new area only records it; the weather for that area is applied on a
                 // later update, when this branch no longer matches.
@@ -186,9 +186,9 @@ namespace SeltaVel.Environments
                 else if (CurrentArea != null) //No need for a null check on the new area because this is checking if we are changing to the a new one or not.
                 {
                     // Weather Change
-                    var ts = CurrentArea.GetWeather();
+                    var weather = CurrentArea.GetWeather();
                     
-                    if (ts != CurrentWeather)
+                    if (weather != CurrentWeather)
                     {
                         // A forced weather blocks every swap until IsForcedOn is false, and
                         // meanwhile its ForceTime counts down by the frame's DeltaTime.
@@ -197,7 +197,7 @@ namespace SeltaVel.Environments
                             // The very first weather blends over 0.5; after that the blend uses
                             // the outgoing weather's LerpTime.
                             var time = (CurrentWeather == null ? 0.5f : CurrentWeather.LerpTime);
-                            ApplyNewWeather(ts, time);
+                            ApplyNewWeather(weather, time);
                         }
                         else //Forcing on, keep reducing force on time and never swap away until it is finally off.
                         {
@@ -211,11 +211,11 @@ namespace SeltaVel.Environments
             {
                 // The player's fixed weather value is passed as the badness metric to the
                 // subclass's selector, and weather is reapplied only when the result differs.
-                var ts = SelectWeatherBasedOnBadnessMetric(inputs.Preferences.TheFixedWeather);
-                if (ts != CurrentWeather)
+                var weather = SelectWeatherBasedOnBadnessMetric(inputs.Preferences.TheFixedWeather);
+                if (weather != CurrentWeather)
                 {
                     var time = 10; //Always take 10 seconds when user selected
-                    ApplyNewWeather(ts, time);
+                    ApplyNewWeather(weather, time);
                 }
             }
         }
@@ -226,9 +226,9 @@ namespace SeltaVel.Environments
         private void MoveTimeForwards(ITimer dt, IEnvInputs inputs, ICycleManager phases)
         {
             // A fixed time overrides both Pause and the planet's speed of time.
-            var tf = inputs.Preferences.TimeFixed;
+            var timeFixed = inputs.Preferences.TimeFixed;
 
-            if (!tf)
+            if (!timeFixed)
             {
                 if (!Pause)
                 {
@@ -287,8 +287,7 @@ namespace SeltaVel.Environments
         /// </summary>
         void ISerialisedOverNetwork.WriteStream(BitStream stream)
         {
-            var timeOfDay = 0f;
-            timeOfDay = TimeOfDay;
+            var timeOfDay = TimeOfDay;
             stream.Serialize(ref timeOfDay);
         }
 

@@ -134,19 +134,19 @@ namespace SeltaVel.Environments.Oceans
             WaveSpeed.Process(dt.DeltaTime);
             DeepFoamThreshold.Process(dt.DeltaTime);
             DeepWaterColor.Process(dt.DeltaTime);
-            var ReflectRatio = Cubemapper.GetReflectivity(out bool swap, out Cubemap to);
+            var reflectRatio = Cubemapper.GetReflectivity(out bool swap, out Cubemap to);
             if (swap)
             {
             if (GraphicOptions.ForceCpuOcean) R_Ocean.LegacyOceanMaterial.Get().SetTexture("_Reflection", to); 
             else Hydrofoam.reflectFX.SkyBox = to;
             }
 #endregion
-            WindZone wZ = GetWindzone();
-            if (wZ != null)
+            WindZone windZone = GetWindzone();
+            if (windZone != null)
             {
-                wZ.windMain = wind.Magnitude / 25f;
-                wZ.transform.forward = wind.Direction;
-                wZ.transform.position = Vector3.zero;
+                windZone.windMain = wind.Magnitude / 25f;
+                windZone.transform.forward = wind.Direction;
+                windZone.transform.position = Vector3.zero;
             }
             if(Constants.Get.SecondCamData.IsValid || GraphicOptions.ForceCpuOcean)
             {
@@ -157,7 +157,7 @@ namespace SeltaVel.Environments.Oceans
                                               inputs.Preferences.WaveFactor * scaleDown, 7f), 
                     this.WaveChop.GetNow());
                 Material legacy = R_Ocean.LegacyOceanMaterial.Get();
-                legacy.SetFloat("_ReflectPower", this.WaterReflectivity.GetNow() * ReflectRatio);
+                legacy.SetFloat("_ReflectPower", this.WaterReflectivity.GetNow() * reflectRatio);
                 legacy.SetFloat("_Opacity", this.WaterOpacity.GetNow());
                 legacy.SetColor("_Color", CpuWaterColor.GetNow());
             }
@@ -178,7 +178,7 @@ namespace SeltaVel.Environments.Oceans
                 this.Hydrofoam.RunUpdate(dt);
                 this.Hydrofoam.surfaceFX.WaterColor = this.WaterColor.GetNow();
                 Hydrofoam.subsurfaceFX.SubsurfaceColor = this.DeepWaterColor.GetNow();
-                this.Hydrofoam.surfaceFX.ReflectBlend = this.WaterReflectivity.GetNow() * ReflectRatio;
+                this.Hydrofoam.surfaceFX.ReflectBlend = this.WaterReflectivity.GetNow() * reflectRatio;
             }
             WaterTransparency.LateUpdate(inputs, GraphicOptions.ForceCpuOcean);
         }

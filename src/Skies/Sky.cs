@@ -119,9 +119,9 @@ namespace SeltaVel.Environments.Skies
 			return Sun.GetSunColor();
 		}
 
-		public void SetRayleighLevel(float SrayleighLevel)
+		public void SetRayleighLevel(float level)
 		{
-			rayleighLevel = SrayleighLevel;
+			rayleighLevel = level;
 		}
 
 		/// <summary>
@@ -315,33 +315,33 @@ namespace SeltaVel.Environments.Skies
 		private void ShiftPlanetInternal(Vector3 framePositionOfPlanetCentre, Vector3 cameraPosition, PlanetRadiusData  planetRadius)
         {
 		    _planetRadius = planetRadius;
-            Transform transform = uniSkyClone.transform.Find("Cloud Handler");
-			Transform transform2 = uniSkyClone.transform.Find("Sky Handler");
-            Transform transform3 = uniSkyClone.transform.Find("Storm Cloud Handler");
-		    Vector3 vector;
+            Transform cloudHandler = uniSkyClone.transform.Find("Cloud Handler");
+			Transform skyHandler = uniSkyClone.transform.Find("Sky Handler");
+            Transform stormCloudHandler = uniSkyClone.transform.Find("Storm Cloud Handler");
+		    Vector3 centre;
 
 		    // On a flat world the handlers sit under the camera at depth equal to the radius; with
 		    // radius 10000 and camera at (5, 40, 7), the centre is (5, -10000, 7). On a round
 		    // world they centre on the planet.
 		    if (planetRadius.FlatWorld)
 		    {
-		        vector = cameraPosition;
-		        vector.y = -planetRadius.Radius;
+		        centre = cameraPosition;
+		        centre.y = -planetRadius.Radius;
             }
 		    else
 		    {
-		        vector = framePositionOfPlanetCentre;
+		        centre = framePositionOfPlanetCentre;
 		    }
 
-			transform.position = vector;
-			transform2.position = vector;
-			transform3.position = vector;
+			cloudHandler.position = centre;
+			skyHandler.position = centre;
+			stormCloudHandler.position = centre;
 			// Scales set radius plus an offset, so with radius 10000 the clouds scale to 11000,
 			// the storm layer to 11150 and the sky to 11250, nesting clouds inside storm inside
 			// sky.
-			transform.localScale = Vector3.one * (planetRadius.Radius + 1000f);
-			transform2.localScale = Vector3.one * (planetRadius.Radius + 1250f);
-            transform3.localScale = Vector3.one * (planetRadius.Radius + 1150f);
+			cloudHandler.localScale = Vector3.one * (planetRadius.Radius + 1000f);
+			skyHandler.localScale = Vector3.one * (planetRadius.Radius + 1250f);
+            stormCloudHandler.localScale = Vector3.one * (planetRadius.Radius + 1150f);
 		}
       
 		/// <summary>

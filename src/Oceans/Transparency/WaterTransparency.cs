@@ -11,10 +11,10 @@ namespace SeltaVel.Environments.Oceans.Transparency
         {
             if (cpuOcean)
             {
-                var orGet = R_Ocean.LegacyOceanMaterial.Get();
-                orGet.SetVector("_Size", new Vector3(0f, 0f, 0f));
-                orGet.SetVector("_Pos", new Vector3(1000f, 1000f, 1000f));
-                orGet.SetFloat("_Angle", 0f);
+                var material = R_Ocean.LegacyOceanMaterial.Get();
+                material.SetVector("_Size", new Vector3(0f, 0f, 0f));
+                material.SetVector("_Pos", new Vector3(1000f, 1000f, 1000f));
+                material.SetFloat("_Angle", 0f);
             }
             else
             {
@@ -33,26 +33,26 @@ namespace SeltaVel.Environments.Oceans.Transparency
             }
             else
             {
-                var glob = inputs.TransparentRegion.GlobalPosOfTransparentRegion;
-                var siz = inputs.TransparentRegion.SizeOfTransparentRegion;
-                if (Mathf.Abs(siz.x) > 100f)
+                var pos = inputs.TransparentRegion.GlobalPosOfTransparentRegion;
+                var size = inputs.TransparentRegion.SizeOfTransparentRegion;
+                if (Mathf.Abs(size.x) > 100f)
                 {
                     HideZone(cpuOcean);
                     return;
                 }
-                siz /= 2;
+                size /= 2;
                 if (cpuOcean)
                 {
-                    var orGet = R_Ocean.LegacyOceanMaterial.Get();
-                    orGet.SetVector("_Pos", glob);
-                    orGet.SetVector("_Size", siz);
-                    orGet.SetFloat("_Angle", inputs.TransparentRegion.GlobalRotationOfTransparentRegion.eulerAngles.y * 0.017453292f);
+                    var material = R_Ocean.LegacyOceanMaterial.Get();
+                    material.SetVector("_Pos", pos);
+                    material.SetVector("_Size", size);
+                    material.SetFloat("_Angle", inputs.TransparentRegion.GlobalRotationOfTransparentRegion.eulerAngles.y * Mathf.Deg2Rad);
                 }
                 else
                 {
                     var matrix = Matrix4x4.TRS(Vector3.zero, inputs.TransparentRegion.GlobalRotationOfTransparentRegion, Vector3.one);
-                    Shader.SetGlobalVector("_Size", siz);
-                    Shader.SetGlobalVector("_Pos", glob);
+                    Shader.SetGlobalVector("_Size", size);
+                    Shader.SetGlobalVector("_Pos", pos);
                     Shader.SetGlobalMatrix("_Matrix", matrix);
                 }
             }

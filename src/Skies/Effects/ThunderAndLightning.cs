@@ -146,10 +146,10 @@ namespace SeltaVel.Environments.Skies.Effects
 				}
 				else
 				{
-					float x1 = Interp.TwoPoints( new Vector2( 0, 1f ), new Vector2( 10000, 0.1f ), _rangeFromCamera );
-					float x2 = Interp.TwoPoints( new Vector2( 0, 0.5f ), new Vector2( 10000, 0f ), _rangeFromCamera );
+					float maxAlpha = Interp.TwoPoints( new Vector2( 0, 1f ), new Vector2( 10000, 0.1f ), _rangeFromCamera );
+					float minAlpha = Interp.TwoPoints( new Vector2( 0, 0.5f ), new Vector2( 10000, 0f ), _rangeFromCamera );
 
-					_instancedMaterial.SetColor( "_Color", new Color( 1f, 1f, 1f, Random.Range( x2, x1 ) ) );
+					_instancedMaterial.SetColor( "_Color", new Color( 1f, 1f, 1f, Random.Range( minAlpha, maxAlpha ) ) );
 					_switchState = true;
 					_flashCounter++;
 				}

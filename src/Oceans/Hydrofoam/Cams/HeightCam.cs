@@ -86,8 +86,8 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Cams
 		{
 			if (_heightCam == null)
 			{
-				GameObject lcamObj  = new GameObject("Height Cam");
-				_heightCam = lcamObj.EnsureComponent<Camera>();
+				GameObject camObj  = new GameObject("Height Cam");
+				_heightCam = camObj.EnsureComponent<Camera>();
 				_heightCam.gameObject.SetActive(false);
 				_heightCam.orthographic = true;
 				_heightCam.orthographicSize = HeightFieldSize * 0.5f;

@@ -1,6 +1,7 @@
 using SeltaVel.Core.Cameras;
 using SeltaVel.Core.CSharp;
 using SeltaVel.Core.Timing;
+using SeltaVel.Core.Unity;
 using SeltaVel.Core.Widgets;
 using UnityEngine;
 using SeltaVel.Core;
@@ -63,8 +64,7 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Cams
 					ShaderMaths.CalculateReflectionMatrix(ref reflMat, reflectPlane);
 
 					// Reflected camera location
-					Vector3 pos1 = cam.transform.position;
-					Vector3 pos2 = reflMat.MultiplyPoint(pos1);
+					Vector3 reflectedPos = reflMat.MultiplyPoint(cam.transform.position);
 
 					// Reflect planar reflection camera
 					_reflectCam.worldToCameraMatrix = cam.worldToCameraMatrix * reflMat;
@@ -75,12 +75,12 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Cams
 
 					// Ensure reflection cam does not render ocean & terrain
 					_reflectCam.cullingMask &= ~(1 << 4); // exclude ocean layer
-					_reflectCam.cullingMask &= ~(1 << 5); // exclude terrain layer
+					_reflectCam.cullingMask &= ~(int) LayerMasks.Terrain; // exclude terrain layer
 
 					GL.invertCulling = true;
 
 					// Reflection cam location, rotation
-					_reflectCam.transform.position = pos2;
+					_reflectCam.transform.position = reflectedPos;
 					Vector3 euler = cam.transform.eulerAngles;
 					_reflectCam.transform.eulerAngles = new Vector3(-euler.x, euler.y, euler.z);
 					new GameEvents().__RenderInSecondaryCamera(_reflectCam);

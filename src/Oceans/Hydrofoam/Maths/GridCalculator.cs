@@ -13,9 +13,9 @@ namespace SeltaVel.Environments.Oceans.Hydrofoam.Maths
             lFwd.y = Mathf.Min( lFwd.y , 0.0f );
             lFwd = lFwd.normalized;
 
-            Vector3 _fwd = cam.position + lFwd * patchSize / 2.0f;
+            Vector3 fwd = cam.position + lFwd * patchSize / 2.0f;
 
-            Vector3 lPos = _fwd - Vector3.right * patchSize / 2.0f - Vector3.forward * patchSize / 2.0f;
+            Vector3 lPos = fwd - Vector3.right * patchSize / 2.0f - Vector3.forward * patchSize / 2.0f;
             lPos.y = 0.0f;
 
             return lPos;
